@@ -752,7 +752,7 @@ public partial class ContractInfo : FT.BasePage, System.Web.SessionState.IRequir
             cii = new ContractInfoItem("Additional PreExpiry Margin :"); marginInfo.Add("tdAPM", cii);
             cii = new ContractInfoItem("Additional Short Margin :"); marginInfo.Add("tdASM", cii);
             cii = new ContractInfoItem("Special Long Cash Margin :"); marginInfo.Add("tdSLCM", cii);
-            cii = new ContractInfoItem("Additional Long Margin :",true); marginInfo.Add("tdALM", cii);
+            cii = new ContractInfoItem("Additional Long Margin :"); marginInfo.Add("tdALM", cii);
             cii = new ContractInfoItem("Special Short Cash Margin :"); marginInfo.Add("tdSSCM", cii);
             cii = new ContractInfoItem("Final Applicable Margin", true); marginInfo.Add("FinalApplicableMargin", cii);
             cii = new ContractInfoItem("Applicable Long Margin :"); marginInfo.Add("tdApLM", cii);

@@ -82,7 +82,8 @@ test_price_tick() {
 }
 test_711_margins() {
     HTML=$FUTCOM
-    cell "Exposure Margin :" NA && cell "Additional Short Margin :" "7.25 %" && cell "Special Long Cash Margin :" NA
+    cell "Exposure Margin :" NA && cell "Additional Short Margin :" "7.25 %" && cell "Special Long Cash Margin :" NA \
+        && cell "Additional Long Margin :" "12.50 %"
 }
 test_span_margin() {
     HTML=$OPTSTK; cell "Applicable Long Margin :" 150000.75 && cell "Applicable Short Margin :" 120000.00 || return 1
