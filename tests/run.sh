@@ -71,9 +71,9 @@ test_error() {
     has "<span id=\"lblErrMsg\">$(sed -n 's/^CI1=//p' App_Data/Messages.txt)</span>" \
         && [ "$(grep -c 'PopulateContractInfo()' App_Data/ErrorLog.txt)" -eq $((BEFORE + 1)) ]
 }
+# The option on exchange 2 (strike x 100) is found in test_desktop.
 test_strike_scaling() {
-    HTML=$OPTCUR; cell "Contract Name" "USDINR 24FEB2026 82.5 CE" || return 1
-    HTML=$OPTSTK; cell "Contract Name" "INFY 26FEB2026 1545.50 CE"
+    HTML=$OPTCUR; cell "Contract Name" "USDINR 24FEB2026 82.5 CE"
 }
 test_price_tick() {
     HTML=$OPTCUR; cell "Price Tick (Rs.):" 0.0025 && cell "Ref. Rate:" 82.5000 || return 1
