@@ -12,6 +12,10 @@ PGPASSWORD=om PGOPTIONS="-c client_min_messages=warning" psql -h 127.0.0.1 -U om
 if ! pgrep -f "fastcgi-mono-server4.*--socket=tcp:127.0.0.1:9000" > /dev/null; then
     nohup fastcgi-mono-server4 --applications=/:"$PWD" --socket=tcp:127.0.0.1:9000 > /tmp/contractinfo-fastcgi.log 2>&1 &
 fi
+for SECOND in $(seq 30); do
+    (exec 3<> /dev/tcp/127.0.0.1/9000) 2> /dev/null && break
+    sleep 1
+done
 if [ ! -s /tmp/contractinfo-nginx.pid ] || ! kill -0 "$(cat /tmp/contractinfo-nginx.pid)" 2> /dev/null; then
     nginx -p "$PWD/" -c nginx.conf
 fi
