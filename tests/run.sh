@@ -12,7 +12,7 @@ SD_OPTSTK='1=2|7=1001|200=NSE|43=OPTSTK|31=INFY|33=26FEB2026|35=CE|34=1545.5|111
 SD_OPTCUR='1=13|7=2001|200=NSE|43=OPTCUR|31=USDINR|33=24FEB2026|35=CE|34=82.5|1111=USDINR AMP; CE|399=10000'
 SD_FUTCOM='1=7|7=4001|200=NCDEX|43=FUTCOM|31=GUARSEED|33=20mar2026|35=|34=|1111=NCDEX FUTCOM GUARSEED|399=100'
 
-# The first request compiles the site: anything but 200 is a build failure.
+# The first request compiles the site: anything but the sign-in redirect (302) is a build failure.
 STATUS=$(curl -s -o /tmp/contractinfo-build.html -w '%{http_code}' -c "$JAR" "$URL/stubs/login.aspx?UserName=trader")
 if [ "$STATUS" != 302 ]; then
     sed -e 's/<[^>]*>//g' /tmp/contractinfo-build.html | grep -v '^\s*$' | head -40
