@@ -113,9 +113,9 @@ public partial class ContractInfo : FT.BasePage, System.Web.SessionState.IRequir
                                 FT.TradingBL.Scrip.GetLookupFromDb(
                                     FT.SessionManager.GetLoggedinUser.UserInfo.OMConString, scripInfo);
 
-                            // Only the first lookup result is used, so the collection must hold at
-                            // least one scrip.
-                            if (coll != null)
+                            // Only the first lookup result is used. An unknown token gives an empty
+                            // collection, and then nothing is shown.
+                            if (coll != null && coll.Count > 0)
                             {
                                 double strikePrice;
                                 if (coll[0].StrikePrice.Length > 0)
@@ -630,18 +630,17 @@ public partial class ContractInfo : FT.BasePage, System.Web.SessionState.IRequir
                             // Each item takes two cells, a label and a value. With an even column
                             // count a new row starts at items 1, columns+1, 2*columns+1 and so on.
                             // For example, columns = 2 starts rows at items 1, 3 and 5, giving two
-                            // pairs (four cells) per row. With an odd count a new row starts only
-                            // at multiples of columns.
+                            // pairs (four cells) per row. An odd count starts rows at the same
+                            // items; with one column every item starts a row.
                             if (
                                 ((columns)%2 == 0 && valueCell%(columns) == 1)
-                                || ((columns)%2 == 1 && valueCell%(columns) == 0) || item.FullLine)
+                                || ((columns)%2 == 1 && (valueCell - 1)%(columns) == 0) || item.FullLine)
                             {
                                 tr = new System.Web.UI.WebControls.TableRow();
                                 tblInfo.Rows.Add(tr);
                                 rowCount++;
                                 // Resetting the counter after a full-line item makes the next item
-                                // count as 1, so with an even column count it opens a fresh row
-                                // instead of sharing this one.
+                                // count as 1, so it opens a fresh row instead of sharing this one.
                                 if (item.FullLine)
                                     valueCell = 0;
                             }

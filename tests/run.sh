@@ -42,7 +42,9 @@ test_mobile() {
     HTML=$(get '1=2|7=1001' -A "$PHONE")
     has '">ContractInfo</a></li></ul>' \
         && has '<tr class="grdAltRows flLt stTxt"><td class="txtbd" style="width:50%;">Market Lot:</td><td>400</td></tr>' \
-        && has '<div id="divDetails">NSE OPTSTK INFY XX 26Feb2026 1545.50  CE  1001</div>'
+        && has '<div id="divDetails">NSE OPTSTK INFY XX 26Feb2026 1545.50  CE  1001</div>' || return 1
+    HTML=$(get '1=2|7=9999' -A "$PHONE")
+    has '<span id="lblErrMsg"></span>'
 }
 test_postback() {
     HTML=$(curl -s -b "$JAR" "$PAGE")
@@ -54,8 +56,8 @@ test_postback() {
 }
 test_columns() {
     HTML=$(get "$SD_OPTSTK" --data-urlencode Columns=3)
-    has '<td>Contract Name</td><td>INFY 26FEB2026 1545.50 CE</td><td>Market Lot:</td>' \
-        && has '<td>IP Date:</td><td></td></tr>' && has 'colspan="6"' || return 1
+    has '<td>Market Lot:</td><td>400</td><td>Price Tick (Rs.):</td><td>0.05</td><td>Maturity:</td><td>26Feb2026</td></tr>' \
+        && has 'Contract Dates:</td></tr>' && has 'colspan="6"' || return 1
     HTML=$(get "$SD_OPTSTK" --data-urlencode Columns=abc)
     has '<td>U/L Asset:</td><td>INFY</td></tr>' && has 'colspan="4"'
 }
