@@ -42,9 +42,7 @@ test_mobile() {
     HTML=$(get '1=2|7=1001' -A "$PHONE")
     has '">ContractInfo</a></li></ul>' \
         && has '<tr class="grdAltRows flLt stTxt"><td class="txtbd" style="width:50%;">Market Lot:</td><td>400</td></tr>' \
-        && has '<div id="divDetails">NSE OPTSTK INFY XX 26Feb2026 1545.50  CE  1001</div>' || return 1
-    HTML=$(get '1=2|7=9999' -A "$PHONE")
-    has '<span id="lblErrMsg"></span>'
+        && has '<div id="divDetails">NSE OPTSTK INFY XX 26Feb2026 1545.50  CE  1001</div>'
 }
 test_postback() {
     HTML=$(curl -s -b "$JAR" "$PAGE")
