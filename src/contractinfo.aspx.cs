@@ -627,14 +627,11 @@ public partial class ContractInfo : FT.BasePage, System.Web.SessionState.IRequir
 
                         if (!IsMobileRequest)
                         {
-                            // Each item takes two cells, a label and a value. With an even column
-                            // count a new row starts at items 1, columns+1, 2*columns+1 and so on.
-                            // For example, columns = 2 starts rows at items 1, 3 and 5, giving two
-                            // pairs (four cells) per row. An odd count starts rows at the same
-                            // items; with one column every item starts a row.
-                            if (
-                                ((columns)%2 == 0 && valueCell%(columns) == 1)
-                                || ((columns)%2 == 1 && (valueCell - 1)%(columns) == 0) || item.FullLine)
+                            // Each item takes two cells, a label and a value. A new row starts at
+                            // items 1, columns+1, 2*columns+1 and so on. For example, columns = 2
+                            // starts rows at items 1, 3 and 5, giving two pairs (four cells) per
+                            // row; with one column every item starts a row.
+                            if ((valueCell - 1)%(columns) == 0 || item.FullLine)
                             {
                                 tr = new System.Web.UI.WebControls.TableRow();
                                 tblInfo.Rows.Add(tr);
