@@ -39,7 +39,7 @@ public partial class ContractInfo : FT.BasePage, System.Web.SessionState.IRequir
     {
         try
         {
-            string strMarglotSize = "";
+            string strStrikePrice = "";
             if (Request.QueryString["Columns"] != null)
             {
                 // TryParse leaves columns at 0 on bad input, so the check below covers both
@@ -124,11 +124,11 @@ public partial class ContractInfo : FT.BasePage, System.Web.SessionState.IRequir
                                     // used only in the description text. For example, 2450000
                                     // becomes "24500.00".
                                     strikePrice = (System.Convert.ToInt32(coll[0].StrikePrice)) / 100.0;
-                                    strMarglotSize = strikePrice.ToString("F2");
+                                    strStrikePrice = strikePrice.ToString("F2");
                                 }
                                 else
                                 {
-                                    strMarglotSize = "";
+                                    strStrikePrice = "";
                                 }
 
                                 PopulateContractInfo(
@@ -140,7 +140,7 @@ public partial class ContractInfo : FT.BasePage, System.Web.SessionState.IRequir
                                     coll[0].ExpiryDate,
                                     coll[0].OptionType,
                                     coll[0].StrikePrice,
-                                    coll[0].ExchangeName + " " + coll[0].InstrumentName + " " + coll[0].Symbol + " " + coll[0].Series + " " + coll[0].ExpiryDate + " " + strMarglotSize + "  " + coll[0].OptionType + "  " + coll[0].TokenNo,
+                                    coll[0].ExchangeName + " " + coll[0].InstrumentName + " " + coll[0].Symbol + " " + coll[0].Series + " " + coll[0].ExpiryDate + " " + strStrikePrice + "  " + coll[0].OptionType + "  " + coll[0].TokenNo,
                                     coll[0].DecimalLocator);
                             }
                         }
@@ -241,20 +241,20 @@ public partial class ContractInfo : FT.BasePage, System.Web.SessionState.IRequir
                             // For these exchanges the stored tick is divided by the decimal
                             // locator and always shown with four decimals. For example, 25 / 10000
                             // gives "0.0025". The locator must be a non-zero integer.
-                            int lotSize = int.Parse(dataRow["nDecimalLocator"].ToString());
-                            contractInfo["tdPriceTick"].Value = ((System.Convert.ToDouble(dataRow["nPriceTick"])) / lotSize).ToString("0.0000");
+                            int decimalLocator = int.Parse(dataRow["nDecimalLocator"].ToString());
+                            contractInfo["tdPriceTick"].Value = ((System.Convert.ToDouble(dataRow["nPriceTick"])) / decimalLocator).ToString("0.0000");
                         }
                         else if (exchID.Equals(4096))
                         {
-                            double lotSize = double.Parse(dataRow["nDecimalLocator"].ToString());
-                            string mcsx = dataRow["nDecimalLocator"].ToString();
+                            double decimalLocator = double.Parse(dataRow["nDecimalLocator"].ToString());
+                            string strDecimalLocator = dataRow["nDecimalLocator"].ToString();
                             string pre = "0.";
                             // The format string is built from the decimal locator: its first
                             // character is dropped and the remaining digits become decimal places.
                             // For example, "10000" becomes "0.0000", so a tick of 25 / 10000 shows
                             // as "0.0025". This needs the locator to have at least one character.
-                            string postf = pre + (mcsx.Substring(1));
-                            contractInfo["tdPriceTick"].Value = ((System.Convert.ToDouble(dataRow["nPriceTick"])) / lotSize).ToString(postf);
+                            string strFormat = pre + (strDecimalLocator.Substring(1));
+                            contractInfo["tdPriceTick"].Value = ((System.Convert.ToDouble(dataRow["nPriceTick"])) / decimalLocator).ToString(strFormat);
                         }
                         else
                         {
@@ -275,14 +275,14 @@ public partial class ContractInfo : FT.BasePage, System.Web.SessionState.IRequir
                             contractInfo["tdBaseCurr"].Value = CONST_STR_NA;
                         if (FT.TradingBL.CommonMethods.CheckNonBlankNonZero(dataRow["nReferanceRate"].ToString()))
                         {
-                            double lotSize = double.Parse(dataRow["nDecimalLocator"].ToString());
-                            string mcsx = dataRow["nDecimalLocator"].ToString();
+                            double decimalLocator = double.Parse(dataRow["nDecimalLocator"].ToString());
+                            string strDecimalLocator = dataRow["nDecimalLocator"].ToString();
                             string pre = "0.";
                             // The reference rate is scaled the same way as the tick for exchange
                             // 4096: the locator "100" gives the format "0.00", and 7425 / 100
                             // gives "74.25".
-                            string postf = pre + (mcsx.Substring(1));
-                            contractInfo["tdRefRate"].Value = ((System.Convert.ToDouble(dataRow["nReferanceRate"])) / lotSize).ToString(postf);
+                            string strFormat = pre + (strDecimalLocator.Substring(1));
+                            contractInfo["tdRefRate"].Value = ((System.Convert.ToDouble(dataRow["nReferanceRate"])) / decimalLocator).ToString(strFormat);
                         }
                         else
                             contractInfo["tdRefRate"].Value = CONST_STR_NA;
