@@ -44,7 +44,7 @@ public partial class ContractInfo : FT.BasePage, System.Web.SessionState.IRequir
             {
                 // TryParse leaves columns at 0 on bad input, so the check below covers both
                 // unparsable and non-positive values by falling back to 2.
-                int.TryParse(Request.QueryString["Columns"].ToString(), out columns);
+                int.TryParse(Request.QueryString["Columns"], out columns);
                 if (columns <= 0)
                     columns = 2;
             }
@@ -61,7 +61,7 @@ public partial class ContractInfo : FT.BasePage, System.Web.SessionState.IRequir
                 if (!Page.IsPostBack)
                 {
                     if (Request.QueryString["SD"] != null)
-                        strScripDetails = Request.QueryString["SD"].ToString();
+                        strScripDetails = Request.QueryString["SD"];
 
                     if (IsMobileRequest)
                     {
@@ -79,7 +79,7 @@ public partial class ContractInfo : FT.BasePage, System.Web.SessionState.IRequir
                 }
                 if (strScripDetails.Length > 0)
                 {
-                    arrScripDetails = strScripDetails.Split(System.Convert.ToChar("|"));
+                    arrScripDetails = strScripDetails.Split('|');
 
                     if (arrScripDetails != null)
                     {
@@ -117,14 +117,12 @@ public partial class ContractInfo : FT.BasePage, System.Web.SessionState.IRequir
                             // collection, and then nothing is shown.
                             if (coll != null && coll.Count > 0)
                             {
-                                double strikePrice;
                                 if (coll[0].StrikePrice.Length > 0)
                                 {
                                     // The lookup stores the strike scaled by 100; this value is
                                     // used only in the description text. For example, 2450000
                                     // becomes "24500.00".
-                                    strikePrice = (System.Convert.ToInt32(coll[0].StrikePrice)) / 100.0;
-                                    strStrikePrice = strikePrice.ToString("F2");
+                                    strStrikePrice = (System.Convert.ToInt32(coll[0].StrikePrice) / 100.0).ToString("F2");
                                 }
                                 else
                                 {
@@ -248,12 +246,11 @@ public partial class ContractInfo : FT.BasePage, System.Web.SessionState.IRequir
                         {
                             double decimalLocator = double.Parse(dataRow["nDecimalLocator"].ToString());
                             string strDecimalLocator = dataRow["nDecimalLocator"].ToString();
-                            string pre = "0.";
                             // The format string is built from the decimal locator: its first
                             // character is dropped and the remaining digits become decimal places.
                             // For example, "10000" becomes "0.0000", so a tick of 25 / 10000 shows
                             // as "0.0025". This needs the locator to have at least one character.
-                            string strFormat = pre + (strDecimalLocator.Substring(1));
+                            string strFormat = "0." + strDecimalLocator.Substring(1);
                             contractInfo["tdPriceTick"].Value = ((System.Convert.ToDouble(dataRow["nPriceTick"])) / decimalLocator).ToString(strFormat);
                         }
                         else
@@ -277,11 +274,10 @@ public partial class ContractInfo : FT.BasePage, System.Web.SessionState.IRequir
                         {
                             double decimalLocator = double.Parse(dataRow["nDecimalLocator"].ToString());
                             string strDecimalLocator = dataRow["nDecimalLocator"].ToString();
-                            string pre = "0.";
                             // The reference rate is scaled the same way as the tick for exchange
                             // 4096: the locator "100" gives the format "0.00", and 7425 / 100
                             // gives "74.25".
-                            string strFormat = pre + (strDecimalLocator.Substring(1));
+                            string strFormat = "0." + strDecimalLocator.Substring(1);
                             contractInfo["tdRefRate"].Value = ((System.Convert.ToDouble(dataRow["nReferanceRate"])) / decimalLocator).ToString(strFormat);
                         }
                         else
@@ -359,11 +355,9 @@ public partial class ContractInfo : FT.BasePage, System.Web.SessionState.IRequir
                     // 25000 becomes "2.50". A blank value leaves the field untouched there.
                     if (exchID == 2)
                     {
-                        double exMul = 0.0;
                         if (dataRow["nIntrinsicValue"].ToString().Trim() != "")
                         {
-                            exMul = System.Convert.ToDouble(dataRow["nIntrinsicValue"].ToString().Trim()) / 10000;
-                            contractInfo["tdExMultiplier"].Value = exMul.ToString("0.00");
+                            contractInfo["tdExMultiplier"].Value = (System.Convert.ToDouble(dataRow["nIntrinsicValue"].ToString().Trim()) / 10000).ToString("0.00");
                         }
                     }
                     else
@@ -446,7 +440,7 @@ public partial class ContractInfo : FT.BasePage, System.Web.SessionState.IRequir
                             marginInfo["tdSSCM"].Value = CONST_STR_NA;
                         // The segment here is derived from the exchange and instrument names, not
                         // taken from strMarketSegmentID. The two can differ.
-                        int marketSegmentID = System.Convert.ToInt32(FT.TradingBL.CommonMethods.GetMarketSegmentID(strExchangeName, strInstrumentName));
+                        int marketSegmentID = FT.TradingBL.CommonMethods.GetMarketSegmentID(strExchangeName, strInstrumentName);
                         switch (marketSegmentID)
                         {
                             case 5:
